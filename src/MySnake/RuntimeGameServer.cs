@@ -448,8 +448,9 @@ namespace MySnake
             try
             {
                 UnityEngine.Vector2 pos = new UnityEngine.Vector2(x, y);
-                // The lookup takes only the position.
-                List<ISpFood> foodsNearBy = SPGame.TheGame.FoodMgr.GetNearbyFoods(pos);
+                // The lookup takes only the position, so foods farther than radius from it are
+                // dropped here.
+                List<ISpFood> foodsNearBy = SPGame.TheGame.FoodMgr.GetNearbyFoods(pos).FindAll(f => (f.Position.x - x) * (f.Position.x - x) + (f.Position.y - y) * (f.Position.y - y) <= radius * radius);
                 ISpFood[] AllFoods = new ISpFood[foodsNearBy.Count];
                 foodsNearBy.CopyTo(AllFoods);
                 for (int i = 0; i < AllFoods.Length; i++)
