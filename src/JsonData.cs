@@ -206,10 +206,7 @@ namespace NBJson {
         }
 
         private ICollection EnsureCollection() {
-            if (type == JsonType.Array)
-                return inst_array;
-            Ensure(JsonType.Object);
-            return inst_object;
+            return IsArray ? (ICollection)inst_array : EnsureObject();
         }
 
         // ICollection
