@@ -3,6 +3,7 @@ using System.Reflection;
 using System;
 using PbProtocol;
 using System.Diagnostics;
+using System.Globalization;
 using NBJson;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -249,9 +250,9 @@ namespace MySnake
                     {
 
                         if (posCnt==0)
-                            strSnakeBody += ("[" + pos.x.ToString() + "," + pos.y.ToString() + "]");
+                            strSnakeBody += ("[" + pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture) + "]");
                         else
-                            strSnakeBody += (",[" + pos.x.ToString() + "," + pos.y.ToString() + "]");
+                            strSnakeBody += (",[" + pos.x.ToString(CultureInfo.InvariantCulture) + "," + pos.y.ToString(CultureInfo.InvariantCulture) + "]");
                         posCnt++;
                     }
                     strSnakeBody += "]";
