@@ -57,8 +57,8 @@ namespace MySnake
         {
             BindingFlags flag = BindingFlags.NonPublic | BindingFlags.Instance;
             Type type = instance.GetType();
-            PropertyInfo field = type.GetProperty(propertyname, flag);
-            return (T)field.GetValue(instance, null);
+            PropertyInfo property = type.GetProperty(propertyname, flag);
+            return (T)property.GetValue(instance, null);
         }
         /// <summary>
         /// No catch here, so a missing game, manager or main snake throws to the caller.
