@@ -155,9 +155,9 @@ namespace MySnake
             try
             {
                 cshook.cshook.LOG("restart!");
-                GameObject mButttonObj = GameObject.Find("StartAgain");
+                GameObject mButtonObj = GameObject.Find("StartAgain");
                 
-                Button mButton = mButttonObj.GetComponent<Button>();
+                Button mButton = mButtonObj.GetComponent<Button>();
                 // Sends the click through the event system so the button's own onClick handlers
                 // run.
                 ExecuteEvents.Execute<IPointerClickHandler>(mButton.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
