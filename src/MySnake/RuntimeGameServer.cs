@@ -281,15 +281,13 @@ namespace MySnake
         {
             JsonData ret = new JsonData();
             SpFoodMgr foodMgr = SPGame.TheGame.FoodMgr;
-            int nTotalNum = 0;
             try
             {
                 // allNotMovableFoods is private to the food manager. A wrong name yields null, and
                 // foods.Count then throws, which reports status -1.
                 List<SpFood> foods = GetField<List<SpFood>>(foodMgr, "allNotMovableFoods");
                 SpFood[] AllFoods = new SpFood[foods.Count];
-                nTotalNum = AllFoods.Length;
-                ret["foodCnt"] = nTotalNum;
+                ret["foodCnt"] = AllFoods.Length;
                 foods.CopyTo(AllFoods);
                 for (int i = 0; i < AllFoods.Length; i++)
                 {
@@ -319,15 +317,13 @@ namespace MySnake
         {
             JsonData ret = new JsonData();
             SpFoodMgr foodMgr = SPGame.TheGame.FoodMgr;
-            int nTotalNum = 0;
             try
             {
                 // Same layout as GetAllNotMovableFoods_Json, read from the private allAccFoods
                 // list.
                 List<SpFood> foods = GetField<List<SpFood>>(foodMgr, "allAccFoods");
                 SpFood[] AllFoods = new SpFood[foods.Count];
-                nTotalNum = AllFoods.Length;
-                ret["foodCnt"] = nTotalNum;
+                ret["foodCnt"] = AllFoods.Length;
                 foods.CopyTo(AllFoods);
                 for (int i = 0; i < AllFoods.Length; i++)
                 {
@@ -357,14 +353,12 @@ namespace MySnake
         {
             JsonData ret = new JsonData();
             SpFoodMgr foodMgr = SPGame.TheGame.FoodMgr;
-            int nTotalNum = 0;
             try
             {
                 // Same layout, read from the private allAfterDeadFoods list.
                 List<SpFood> foods = GetField<List<SpFood>>(foodMgr, "allAfterDeadFoods");
                 SpFood[] AllFoods = new SpFood[foods.Count];
-                nTotalNum = AllFoods.Length;
-                ret["foodCnt"] = nTotalNum;
+                ret["foodCnt"] = AllFoods.Length;
                 foods.CopyTo(AllFoods);
                 for (int i = 0; i < AllFoods.Length; i++)
                 {
@@ -392,14 +386,12 @@ namespace MySnake
         {
             JsonData ret = new JsonData();
             SpFoodMgr foodMgr = SPGame.TheGame.FoodMgr;
-            int nTotalNum = 0;
             try
             {
                 // Movable foods also report their velocity components and a private scalar speed.
                 List<SpFoodMovable> foods = GetField<List<SpFoodMovable>>(foodMgr, "allMovableFoods");
                 SpFoodMovable[] AllFoods = new SpFoodMovable[foods.Count];
-                nTotalNum = AllFoods.Length;
-                ret["foodCnt"] = nTotalNum;
+                ret["foodCnt"] = AllFoods.Length;
                 foods.CopyTo(AllFoods);
                 for (int i = 0; i < AllFoods.Length; i++)
                 {
